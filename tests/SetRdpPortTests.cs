@@ -1,5 +1,7 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using ClassLibrary;
 using Microsoft.Win32;
 using SetRdpPort;
@@ -47,18 +49,26 @@ namespace Tests
         }
 
         [Fact]
-        public void ValidPortIsWrittenAndShown()
+        public void ValidPortIsWrittenShownAndRestartsTheService()
         {
+            const string serviceKey = @"SYSTEM\CurrentControlSet\Services\TermService";
             using (new RegistryScratch(RdpKey, "PortNumber"))
+            using (new RegistryScratch(serviceKey))
             using (Form1 form = new Form1())
             {
+                Registry.LocalMachine.CreateSubKey(serviceKey).Close();
                 form.Show();
                 form.textboxPort.Text = "3390";
                 form.buttonSet.PerformClick();
-                DialogBox.CloseToast();
                 Assert.Equal(3390, PortValue());
                 Assert.Equal(3390, Form1.getCurrentPort());
                 Assert.Contains("3390", form.labelCurrent.Text);
+                Assert.True(new Win32Service("TermService").isRunning());
+                // The toast is the one other open form, and tells both.
+                string toast = Application.OpenForms.Cast<Form>().Where(f => f != form).Single().Controls[0].Text;
+                Assert.Contains("3390", toast);
+                Assert.Contains("正在运行", toast);
+                DialogBox.CloseToast();
             }
         }
 

@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -11,27 +13,22 @@ namespace Tests
     static class Ui
     {
         /// <summary>
-        /// Clicks the first visible button with this caption on any open form once one shows up,
-        /// from a timer that the modal loop of the call under test keeps ticking. After ten seconds
-        /// without one, every modal form is ended with Abort so that a test fails instead of hanging.
+        /// Runs the action on the first modal form once one shows up, from a timer that the modal
+        /// loop of the call under test keeps ticking. After ten seconds without one, every modal
+        /// form is ended with Abort so that a test fails instead of hanging.
         /// </summary>
-        public static void ClickLater(string buttonText)
+        public static void OnDialog(Action<Form> action)
         {
             Timer timer = new Timer { Interval = 100 };
             int ticksLeft = 100;
             timer.Tick += delegate
             {
-                foreach (Form form in Application.OpenForms)
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal && form.Visible);
+                if (dialog != null)
                 {
-                    foreach (Control control in form.Controls)
-                    {
-                        if (control is Button && control.Visible && control.Text == buttonText)
-                        {
-                            timer.Dispose();
-                            ((Button)control).PerformClick();
-                            return;
-                        }
-                    }
+                    timer.Dispose();
+                    action(dialog);
+                    return;
                 }
                 if (--ticksLeft > 0)
                     return;
@@ -41,6 +38,22 @@ namespace Tests
                         form.DialogResult = DialogResult.Abort;
             };
             timer.Start();
+        }
+
+        public static void Click(Form form, string buttonText)
+        {
+            form.Controls.OfType<Button>().Single(button => button.Text == buttonText).PerformClick();
+        }
+
+        /// <summary>
+        /// Hands the control one WM_CHAR message a character, as a keystroke does. SendKeys needs an
+        /// active window, which Xvfb without a window manager never has.
+        /// </summary>
+        public static void Type(Control control, string text)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (char c in text)
+                wndProc.Invoke(control, new object[] { Message.Create(control.Handle, 0x0102, (IntPtr)c, IntPtr.Zero) });
         }
 
         /// <summary>

@@ -83,7 +83,7 @@ namespace Tests
                 object before = PortValue();
                 form.Show();
                 form.textboxPort.Text = text;
-                Ui.ClickLater("OK");
+                Ui.OnDialog(dialog => Ui.Click(dialog, "OK"));
                 form.buttonSet.PerformClick();
                 Assert.Equal(before, PortValue());
             }

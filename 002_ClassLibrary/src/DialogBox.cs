@@ -326,6 +326,7 @@ namespace ClassLibrary
                 this.Height = 150;
                 this.Text = Title;
                 this.labelText.Text = Text;
+                this.textboxValue.Text = DefaultValue;
                 this.onlyNumeric = OnlyNumeric;
                 this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
                 this.MinimizeBox = false;

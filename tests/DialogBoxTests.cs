@@ -23,6 +23,8 @@ namespace Tests
             Assert.Equal(DialogResult.No, DialogBox.ShowMessage("text", "title", MessageBoxButtons.YesNo, DialogResult.No, 0));
             Ui.OnDialog(dialog => Ui.Click(dialog, "NO"));
             Assert.Equal(DialogResult.No, DialogBox.ShowMessage("text", "title", MessageBoxButtons.YesNoCancel));
+            Ui.OnDialog(dialog => dialog.CancelButton.PerformClick());
+            Assert.Equal(DialogResult.Cancel, DialogBox.ShowMessage("text", "title", MessageBoxButtons.YesNoCancel));
         }
 
         [Fact]
@@ -52,11 +54,23 @@ namespace Tests
             DialogBox.ShowToast(null, "first toast", false, 1);
             Form first = OpenFormShowing("first toast");
             Assert.True(first.Visible);
+            Assert.Equal(Screen.PrimaryScreen.WorkingArea.Height / 16, first.Top);
             Assert.True(Ui.WaitUntil(() => !first.Visible, 10));
             DialogBox.ShowToast(null, "second toast", false, 0);
             Form second = OpenFormShowing("second toast");
             DialogBox.CloseToast();
             Assert.True(second.IsDisposed);
+        }
+
+        [Fact]
+        public void ToastStartsInTheMiddleOfItsParent()
+        {
+            using (Form parent = new Form { Left = 100, Top = 100, Width = 400, Height = 300 })
+            {
+                DialogBox.ShowToast(parent, "parent toast", false, 0);
+                Assert.Equal(250, OpenFormShowing("parent toast").Top);
+                DialogBox.CloseToast();
+            }
         }
 
         [Fact]

@@ -38,10 +38,13 @@ namespace Tests
         }
 
         [Fact]
-        public void ExistsOnlyWithItsKey()
+        public void ExistsOnlyWithItsKeyWhichReadingNeverCreates()
         {
             Assert.True(new Win32Service(Name).isExists());
-            Assert.False(new Win32Service("NoSuchServiceAnywhere").isExists());
+            Win32Service missing = new Win32Service("NoSuchServiceAnywhere");
+            Assert.False(missing.isExists());
+            Assert.ThrowsAny<Exception>(() => missing.getStartupMode());
+            Assert.False(missing.isExists());
         }
 
         [Fact]
@@ -60,6 +63,7 @@ namespace Tests
         public void ReadsBackItsRegistrySettings()
         {
             Win32Service service = new Win32Service(Name);
+            Assert.Equal("", service.getServiceDescription());
             service.setServiceStartupMode(Win32Service.SERVICE_START.SERVICE_DISABLED);
             Assert.Equal(Win32Service.SERVICE_START.SERVICE_DISABLED, service.getStartupMode());
             service.setServiceDescription("Test service");

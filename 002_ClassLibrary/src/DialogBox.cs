@@ -152,6 +152,7 @@ namespace ClassLibrary
             /// <param name="waitSecong">自动取消需要时间，小于等于0为无限制（独占时改为5秒）</param>
             public ToastForm(Form parent, String text, bool doModel, int waitSecong)
             {
+                ToastForm previousToastForm = lastToastForm;
                 lastToastForm = this;
                 this.doModel = doModel;
                 lbl = new Label();
@@ -165,11 +166,12 @@ namespace ClassLibrary
                 this.TopMost = true;
                 this.Controls.Add(lbl);
                 lbl.Location = new Point(5,5);
-                // Shrinks the form so its client area is exactly the label's size, for any border
-                // style, because only the difference between outer and client size is subtracted:
-                // Width 300, client width 300 and a 120-wide label give 300 - (300 - 120) = 120.
-                Width = Width - (ClientSize.Width - lbl.Width);
-                Height = Height - (ClientSize.Height - lbl.Height);
+                // Shrinks the form so its client area is the label's size plus its 5-pixel margin on
+                // each side, for any border style, because only the difference between outer and
+                // client size is subtracted: Width 300, client width 300 and a 120-wide label give
+                // 300 - (300 - 120 - 10) = 130.
+                Width = Width - (ClientSize.Width - lbl.Width - 10);
+                Height = Height - (ClientSize.Height - lbl.Height - 10);
                 this.ShowInTaskbar = false;
                 this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 
@@ -209,7 +211,7 @@ namespace ClassLibrary
                         // with a 120-wide toast gives Left 100 + 340 = 440.
                         this.Left = parent.Left + ((parent.Width - Width) / 2);
 
-                        if (lastToastForm == null || !lastToastForm.Visible)
+                        if (previousToastForm == null || !previousToastForm.Visible)
                             this.Top = parent.Top + (parent.Height / 2);
                         else
                         {
@@ -217,7 +219,7 @@ namespace ClassLibrary
                             // its Height, leaving a one-toast gap; if that would run past the
                             // parent's bottom edge, the toast goes to one toast height below the
                             // parent's top.
-                            this.Top = lastToastForm.Top + lastToastForm.Height + lastToastForm.Height;
+                            this.Top = previousToastForm.Top + previousToastForm.Height + previousToastForm.Height;
                             if (this.Top >= parent.Top + parent.Height - Height)
                                 this.Top = parent.Top + Height;
                         }
@@ -233,11 +235,11 @@ namespace ClassLibrary
                         // 65 for a height of 1040. A stacked toast goes below the previous one
                         // with a one-thirty-second gap (32 for 1040) and returns to the first slot
                         // once it would cross the bottom.
-                        if (lastToastForm == null || !lastToastForm.Visible)
+                        if (previousToastForm == null || !previousToastForm.Visible)
                             this.Top = Screen.PrimaryScreen.WorkingArea.Height / 16;
                         else
                         {
-                            this.Top = lastToastForm.Top + lastToastForm.Height + (Screen.PrimaryScreen.WorkingArea.Height / 32);
+                            this.Top = previousToastForm.Top + previousToastForm.Height + (Screen.PrimaryScreen.WorkingArea.Height / 32);
                             if (this.Top >= Screen.PrimaryScreen.WorkingArea.Height - Height)
                                 this.Top = Screen.PrimaryScreen.WorkingArea.Height / 16;
                         }
@@ -259,14 +261,14 @@ namespace ClassLibrary
                 // Refits the form the same way the constructor does; lbl is AutoSize, so its Width
                 // and Height already match the new text.
                 lbl.Text = text;
-                Width = Width - (ClientSize.Width - lbl.Width);
-                Height = Height - (ClientSize.Height - lbl.Height);
+                Width = Width - (ClientSize.Width - lbl.Width - 10);
+                Height = Height - (ClientSize.Height - lbl.Height - 10);
             }
 
             /// <summary>
             /// Counts waitSecong down once per tick and hides the toast on the first tick after it
-            /// reaches zero; waitSecong then stays at zero, so every later tick just sets Visible
-            /// to false again.
+            /// reaches zero; waitSecong then goes negative, so later ticks count waitDestroySecond
+            /// down and then stop the timer and close the hidden toast.
             /// </summary>
             private void timer1_Tick(object sender, EventArgs e)
             {
@@ -279,7 +281,7 @@ namespace ClassLibrary
                 else if (waitSecong == 0)
                 {
                     Visible = false;
-
+                    waitSecong--;
                     return;
                 }
                 //如果窗口出去激活状态,说明窗口应该已经被取消了需要销毁内存了
@@ -290,6 +292,7 @@ namespace ClassLibrary
                         waitDestroySecond--;
                         return;
                     }
+                    timer1.Dispose();
                     Close();
                 }
             }
@@ -369,7 +372,7 @@ namespace ClassLibrary
                 //自动结束时间
                 this.waitSecong = waitSecong;
                 // The timer starts before ShowDialog and keeps ticking through the modal wait and
-                // after it.
+                // after it, until it closes the hidden box.
                 timer1 = new System.Windows.Forms.Timer();
                 timer1.Interval = 1000;
                 timer1.Enabled = true;
@@ -394,6 +397,7 @@ namespace ClassLibrary
                     // waitSecong 3, ticks one to three count down to zero and tick four returns OK
                     // to ShowInput.
                     this.DialogResult = DialogResult.OK;
+                    waitSecong--;
                     return;
                 }
                 //如果窗口出去激活状态,说明窗口应该已经被取消了需要销毁内存了
@@ -404,6 +408,7 @@ namespace ClassLibrary
                         waitDestroySecond--;
                         return;
                     }
+                    timer1.Dispose();
                     Close();
                 }
             }
@@ -411,15 +416,16 @@ namespace ClassLibrary
             private void textboxValue_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
             {
                 if (this.onlyNumeric)
-                    if ((e.KeyChar < 58 & e.KeyChar > 47) | e.KeyChar == 8) // (e.KeyChar < 58 & e.KeyChar >47) 数字0 到9   e.KeyChar == 8 退格键
+                    if ((e.KeyChar < 58 & e.KeyChar > 47) | char.IsControl(e.KeyChar)) // (e.KeyChar < 58 & e.KeyChar >47) 数字0 到9   char.IsControl 退格键及Ctrl组合键
                     {
                         
                     }
                     else
                     {
                         // Marking the event handled keeps the character out of the text box, so
-                        // letters, spaces, signs and decimal points are dropped; keys that raise
-                        // no KeyPress, such as Delete and the arrows, still work.
+                        // letters, spaces, signs and decimal points are dropped; Backspace, the
+                        // Ctrl shortcuts and keys that raise no KeyPress, such as Delete and the
+                        // arrows, still work.
                         e.Handled = true;
                     }
             }
@@ -506,8 +512,7 @@ namespace ClassLibrary
                 }
 
                 // A lone button answers both Enter and Esc. With two buttons Esc picks the second.
-                // With three, Esc also picks the second, e.g. Retry for AbortRetryIgnore and No
-                // for YesNoCancel.
+                // With three, Esc picks Cancel for YesNoCancel and Retry for AbortRetryIgnore.
                 if (rbuttons.Length == 1)
                 {
                     this.AcceptButton = this.button1;
@@ -524,7 +529,7 @@ namespace ClassLibrary
                 else
                 {
                     this.AcceptButton = this.button1;
-                    this.CancelButton = this.button2;
+                    this.CancelButton = buttons.Equals(MessageBoxButtons.YesNoCancel) ? this.button3 : this.button2;
                 }
                 this.Controls.Add(this.labelText);
                 this.Controls.Add(this.button1);
@@ -591,6 +596,7 @@ namespace ClassLibrary
                     // as if it had been clicked, even when that result belongs to none of the
                     // shown buttons.
                     this.DialogResult = defaultButton;
+                    waitSecong--;
                     return;
                 }
                 //如果窗口出去激活状态,说明窗口应该已经被取消了需要销毁内存了
@@ -601,6 +607,7 @@ namespace ClassLibrary
                         waitDestroySecond--;
                         return;
                     }
+                    timer1.Dispose();
                     Close();
                 }
             }

@@ -243,7 +243,7 @@ namespace ClassLibrary
         public SERVICE_START getStartupMode()
         {
             RegistryKey r = Registry.LocalMachine;
-            RegistryKey regKey = r.CreateSubKey(@"system\currentcontrolset\services\" + serviceName);
+            RegistryKey regKey = r.OpenSubKey(@"system\currentcontrolset\services\" + serviceName);
             // Reads the Start value back as text and parses it, so a stored 3 returns
             // SERVICE_DEMAND_START; registry value names are case-insensitive, so "start" finds
             // it.
@@ -258,7 +258,7 @@ namespace ClassLibrary
         public string getServiceImagePath()
         {
             RegistryKey r = Registry.LocalMachine;
-            RegistryKey regKey = r.CreateSubKey(@"system\currentcontrolset\services\" + serviceName);
+            RegistryKey regKey = r.OpenSubKey(@"system\currentcontrolset\services\" + serviceName);
             // GetValue expands environment variables in an expandable string by default, so a
             // stored %SystemRoot% path comes back in full; any command-line arguments stay in the
             // text.
@@ -272,8 +272,8 @@ namespace ClassLibrary
         public string getServiceDescription()
         {
             RegistryKey r = Registry.LocalMachine;
-            RegistryKey regKey = r.CreateSubKey(@"system\currentcontrolset\services\" + serviceName);
-            return regKey.GetValue("Description").ToString();
+            RegistryKey regKey = r.OpenSubKey(@"system\currentcontrolset\services\" + serviceName);
+            return regKey.GetValue("Description", "").ToString();
         }
 
         /// <summary>

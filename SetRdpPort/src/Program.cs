@@ -18,7 +18,7 @@ namespace SetRdpPort
                 string _dllPath = Application.StartupPath + "/" + item;
                 if (!File.Exists(_dllPath))
                 {
-                    Stream _stream = new TTT().GetType().Assembly.GetManifestResourceStream("SetRdpPort." + item);
+                    Stream _stream = typeof(AssemblyMarker).Assembly.GetManifestResourceStream("SetRdpPort." + item);
                     byte[] _byteArray = new byte[_stream.Length];
                     _stream.Read(_byteArray, 0, (int)_stream.Length);
                     _stream.Close();
@@ -34,7 +34,7 @@ namespace SetRdpPort
         }
     }
 
-    class TTT
+    class AssemblyMarker
     {
     }
 }

@@ -40,7 +40,7 @@ namespace ClassLibrary
             // The constructor does all the work and shows the form itself; for a modal toast the
             // call blocks here inside ShowDialog. Afterwards the instance stays reachable through
             // lastToastForm.
-            ToastForm toastForm = new ToastForm(parent, text, doModel, waitSecong);
+            new ToastForm(parent, text, doModel, waitSecong);
         }
 
         /// <summary>
@@ -244,9 +244,6 @@ namespace ClassLibrary
                                 this.Top = Screen.PrimaryScreen.WorkingArea.Height / 16;
                         }
                     }
-                }
-                for (int i = 0; i < 10; i++)
-                {
                 }
                 // Processes pending window messages so the toast paints before the constructor
                 // returns, even if the caller keeps the UI thread busy right after ShowToast.
